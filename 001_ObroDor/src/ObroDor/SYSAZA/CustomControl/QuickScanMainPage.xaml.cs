@@ -161,7 +161,7 @@ namespace ObroDor.SYSAZA.CustomControl
 
         private void ConnectAsuseSupportButton_Click(object sender, RoutedEventArgs e)
         {
-            Page esuppage = new AsuseSupport("");
+            Page esuppage = new esupportMainPage();
             NavigationService.Navigate( esuppage);
             e.Handled = true;
         }

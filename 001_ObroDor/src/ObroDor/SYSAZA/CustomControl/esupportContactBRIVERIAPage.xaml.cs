@@ -280,7 +280,7 @@ namespace ObroDor.SYSAZA.CustomControl
 
         private void RemoteLoginWindowClosed()
         {
-            BRIVERIASpWebServerContact.MyLoginState loginstate = BRIVERIASpWebServerContact.LoginState;
+            BRIVERIASpWebServerState loginstate = BRIVERIASpWebServerContact.LoginState;
         }
 
         /// <summary>

@@ -1,0 +1,9 @@
+namespace ObroDor.SYSAZA.CustomControl
+{
+    public enum BRIVERIASpWebServerState
+    {
+        Logout,
+        LoginSuccess,
+        LoginFailed
+    }
+}
