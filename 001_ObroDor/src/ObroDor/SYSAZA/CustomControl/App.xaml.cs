@@ -553,6 +553,8 @@ namespace ObroDor.SYSAZA.CustomControl
                         userRemoteConnectionClient.RegDevice();
                 };
                 Thread ConnectServerThread = new Thread(ConnectServerStart);
+                ConnectServerThread.IsBackground = true;
+                ConnectServerThread.Start();
             }
         }
 

@@ -20,6 +20,7 @@ namespace ObroDor.SYSAZA.CustomControl
         public QuickScanMainPage()
         {
             InitializeComponent();
+            DataContext = (Application.Current as App).TestWrapper.QuickScanDocument;
         }
         
         private void RemoteConnectBackButton_Click(object sender, RoutedEventArgs e)
