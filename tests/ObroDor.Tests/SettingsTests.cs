@@ -7,6 +7,7 @@ using Xunit;
 namespace ObroDor.Tests
 {
     // The program's settings in the (Mono-emulated) registry, no UI.
+    [Collection("Registry")]
     public class SettingsTests
     {
         [Fact]
