@@ -76,7 +76,7 @@ namespace RemoteConnection.Controls
         public string RemoteUserName = "";
 
         /// <summary>How long a call waits for a peer before CONNECTION_CALL_TIMEOUT.</summary>
-        public static int CallTimeout = 5000;
+        private const int CallTimeout = 5000;
 
         private uint sipCount;
         private Timer callTimer;
