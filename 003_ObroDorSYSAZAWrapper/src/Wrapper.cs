@@ -12,7 +12,7 @@ namespace ObroDor.SYSAZA.Wrapper
     /// and keeps the results in QuickScanDocument, which the quick-scan page binds:
     /// QuickScan(Status) / Item(Name, Status) / Scan, Test / SubItem(Name, Status, Result).
     /// Status is "Testing", "Pass", "NotTest", "Fail" or the code as 8 hex digits; Result is the
-    /// code in decimal.
+    /// failing code in decimal, written only when the code is not zero.
     /// </summary>
     public class Wrapper
     {
@@ -211,7 +211,7 @@ namespace ObroDor.SYSAZA.Wrapper
         }
 
         /// <summary>
-        /// Tests one device: name, status and the decimal result code (null when there is none).
+        /// Tests one device: name, status and the decimal failing code (null on a pass or when there is none).
         /// UInt32.MaxValue from a test means it did not run and the scan result stands.
         /// </summary>
         private string[] RunOne(Category category, XmlElement device, string name)
@@ -237,7 +237,7 @@ namespace ObroDor.SYSAZA.Wrapper
                 {
                     return new string[] { name, "NotTest", null };
                 }
-                return new string[] { name, code == 0 ? "Pass" : code.ToString("X8"), code.ToString() };
+                return new string[] { name, code == 0 ? "Pass" : code.ToString("X8"), code == 0 ? null : code.ToString() };
             }
             catch (Exception)
             {

@@ -1,6 +1,7 @@
 // Replacement for the servers the program talks to, which can't be had here: the support web
-// server (/aae/*), the FAQ search server (/mobile_app/*) and the update feed (/gus/aocc/AOHelp/).
-// It serves its accounts, friendships, devices and FAQ entries from SupportServerData.xml beside it.
+// server (/aae/*), the FAQ search server (/mobile_app/*), the FAQ pages (/faq/*) and the update feed
+// (/gus/aocc/AOHelp/). It serves its accounts, friendships, devices and FAQ entries from
+// SupportServerData.xml beside it; a FAQ page is a plain HTML page of its entry's subject and problem.
 // Start: mono SupportServer.exe [port] (port 80 by default; the client puts the host into cookie
 // domains, which can't carry a port).
 using System;
@@ -95,6 +96,17 @@ namespace SupportServer
                             new XElement("URL", (string)faq.Attribute("url")),
                             new XElement("UPDATE_DATE", (string)faq.Attribute("date"))))).ToString();
                     }
+                    else if (path.StartsWith("/faq/"))
+                    {
+                        XElement faq = data.Elements("faq").FirstOrDefault(entry => new Uri((string)entry.Attribute("url")).AbsolutePath == path);
+                        if (faq != null)
+                        {
+                            reply = new XElement("html", new XElement("head", new XElement("meta", new XAttribute("charset", "utf-8")),
+                                    new XElement("title", (string)faq.Attribute("subject"))),
+                                new XElement("body", new XElement("h1", (string)faq.Attribute("subject")),
+                                    new XElement("p", (string)faq.Attribute("problem")))).ToString();
+                        }
+                    }
                     else if (path.StartsWith("/gus/aocc/AOHelp"))
                     {
                         reply = new XElement("rss", new XAttribute("version", "2.0"), new XElement("channel",
@@ -112,7 +124,7 @@ namespace SupportServer
                 context.Response.StatusCode = 404;
             }
             byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
-            context.Response.ContentType = "text/xml; charset=utf-8";
+            context.Response.ContentType = path.StartsWith("/faq/") ? "text/html; charset=utf-8" : "text/xml; charset=utf-8";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
         }

@@ -53,6 +53,8 @@ namespace ObroDor.Tests
             Assert.Equal("Pass", storage.GetAttribute("Status"));
             Assert.Equal("Disk 0", ((XmlElement)storage.SelectSingleNode("Scan/SubItem")).GetAttribute("Name"));
             Assert.Equal("Disk 0", ((XmlElement)storage.ChildNodes[1].FirstChild).GetAttribute("Name"));
+            // A pass carries no Result: the detail button reads Result as the failing code.
+            Assert.False(((XmlElement)storage.ChildNodes[1].FirstChild).HasAttribute("Result"));
             // 0x80000202 comes back through a Linux exit code as its low 8 bits.
             XmlElement cpu = Item(wrapper, "CPU");
             Assert.Equal("00000002", cpu.GetAttribute("Status"));
