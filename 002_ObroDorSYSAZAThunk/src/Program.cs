@@ -224,9 +224,9 @@ namespace ObroDor.SYSAZA.Thunk
                         Byte[,] MBNameByte = new Byte[5, 256];
                         Byte[] OutputByte = new Byte[256];
 
-                        // The result code of GetMBName is ignored, so this case always exits with
-                        // 0 unless an exception is thrown.
-                        GetMBName(bNeedCancel, ref bHasCanceled, MBNameByte);
+                        UInt32 iResult = 0;
+                        iResult = GetMBName(bNeedCancel, ref bHasCanceled, MBNameByte);
+                        iExitCode = (Int32)iResult;
                         for (int i = 0; i < 256; i++)
                         {
                             OutputByte[i] = MBNameByte[0, i];

@@ -54,7 +54,7 @@ namespace ObroDor.Tests
             Assert.NotEqual("", BRIVERIASpWebServerContact.deviceticket);
             Assert.Equal(new[] { "127.0.0.1:5060" }, BRIVERIASpWebServerContact.relayinfo);
 
-            StatusEventArgs wrongPassword = SignIn("alice@example.com", "wrong");
+            StatusEventArgs wrongPassword = SignIn("alice@example.com", "wrong & <pass>");
             Assert.Equal(StatusEventArgs.FailType.ErrorPassWord, wrongPassword.failtype);
             Assert.Equal(BRIVERIASpWebServerState.LoginSuccess, BRIVERIASpWebServerContact.LoginState);
             Assert.Equal(StatusEventArgs.FailType.ErrorServiceid, SignIn("nobody@example.com", "x").failtype);
@@ -71,6 +71,9 @@ namespace ObroDor.Tests
             {
                 Assert.True(Wait(new BRIVERIASpWebServerServiceArea().GetServiceAreaAsync).status);
                 Assert.Equal("https://127.0.0.1", BRIVERIASpWebServerContact.WebUrlString);
+
+                BRIVERIASpWebServerContact.passWord = "bob & <pass>";
+                Assert.Equal(StatusEventArgs.FailType.ErrorPassWord, Wait(new BRIVERIASpWebServerServiceArea().GetServiceAreaAsync).failtype);
             }
             finally
             {
@@ -109,16 +112,53 @@ namespace ObroDor.Tests
             ReturnStatusClass bobDevices = new BRIVERIASpWebServerProfile().GetListProfile("1002", "");
             Assert.Contains("<devicename>Bob Tablet</devicename>", bobDevices.returnInform);
 
-            new EncryptedUserDeviceName().SetUserDeviceName("Alice Office");
+            new EncryptedUserDeviceName().SetUserDeviceName("Alice & Office");
             Assert.True(new BRIVERIASpWebServerProfile().UpdateListProfile().status);
             ReturnStatusClass ownDevices = new BRIVERIASpWebServerProfile().GetListProfile(BRIVERIASpWebServerContact.cusid, "");
-            Assert.Contains("<devicename>Alice Office</devicename>", ownDevices.returnInform);
+            Assert.Contains("<devicename>Alice &amp; Office</devicename>", ownDevices.returnInform);
 
             Assert.True(new BRIVERIAKeepAlive().KeepAlive().status);
 
-            StatusEventArgs webPath = Wait(callback => new BRIVERIASpWebServerWebPath().GetWebPathAsync("https://account.example/friends.aspx", callback));
-            Assert.Equal("https://account.example/friends.aspx?ticket=" + BRIVERIASpWebServerContact.userticket,
+            StatusEventArgs webPath = Wait(callback => new BRIVERIASpWebServerWebPath().GetWebPathAsync("https://account.example/friends.aspx?tab=all&page=2", callback));
+            Assert.Equal("https://account.example/friends.aspx?tab=all&page=2&ticket=" + BRIVERIASpWebServerContact.userticket,
                 XElement.Parse(webPath.Tag as string).Element("url").Value);
+        }
+
+        [Fact]
+        public void ARequestAnswersItsCallbackOnceEvenWhenTheCallbackThrows()
+        {
+            int calls = 0;
+            var done = new ManualResetEvent(false);
+            HttpContact.CallBack throwing = (sender, e) =>
+            {
+                Interlocked.Increment(ref calls);
+                done.Set();
+                throw new InvalidOperationException("the caller's own fault");
+            };
+            new HttpContact().HttpGetAsync("http://127.0.0.1/mobile_app/faq_search_count.aspx?slanguage=en&keyword=USB", null, throwing);
+            Assert.True(done.WaitOne(30000));
+            done.Reset();
+            new HttpContact().HttpPostAsync("http://127.0.0.1/aae/keepalive", "<keepalive/>", null, throwing);
+            Assert.True(done.WaitOne(30000));
+            Thread.Sleep(500);
+            Assert.Equal(2, calls);
+
+            // An https request leaves the protocol choice to the system.
+            new HttpContact().HttpGet("https://127.0.0.1:1/", null);
+            Assert.Equal(SecurityProtocolType.SystemDefault, ServicePointManager.SecurityProtocol);
+        }
+
+        class ReplyCheck : BRIVERIASpWebServerContact
+        {
+            public static bool Passes(string reply) { return CommonStatusCheck(reply); }
+            public static StatusEventArgs Checked(string reply) { return IDPasswordCheck(reply, new StatusEventArgs(true)); }
+        }
+
+        [Fact]
+        public void AReplyThatIsNotXmlIsAFailedReply()
+        {
+            Assert.False(ReplyCheck.Passes("Service Unavailable"));
+            Assert.Equal(StatusEventArgs.FailType.CanNotConnectToServer, ReplyCheck.Checked("Service Unavailable").failtype);
         }
 
         [Fact]
@@ -164,6 +204,8 @@ namespace ObroDor.Tests
             LocationService fallback = LocationServiceConverter.GetLocationServiceByISO3("BEL", "de");
             Assert.NotEqual("BEL", fallback.ISO3Location);
             Assert.Equal(LocationServiceConverter.GetLocationServiceByISO3("XYZ", "en"), fallback);
+            Assert.Equal("SRB", LocationServiceConverter.GetLocationServiceByISO3("SRB", "sr").ISO3Location);
+            Assert.Equal("ROU", LocationServiceConverter.GetLocationServiceByISO3("ROU", "ro").ISO3Location);
         }
 
         [Fact]
@@ -172,6 +214,8 @@ namespace ObroDor.Tests
             ErrorCodeConverter converter = new ErrorCodeConverter();
             Assert.Equal("CPU.html", converter.GetErrorFileName(0x80000205));
             Assert.Equal("", converter.GetErrorFileName(0x80000999));
+            // No page: the detail button shows the unknown-code message.
+            Assert.Equal("", converter.GetErrorFileName(0x80000401));
         }
     }
 }

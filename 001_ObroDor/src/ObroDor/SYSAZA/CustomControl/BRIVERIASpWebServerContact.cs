@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace ObroDor.SYSAZA.CustomControl
@@ -203,7 +204,7 @@ namespace ObroDor.SYSAZA.CustomControl
 
         /// <summary>
         /// True only when the reply parses as XML and its status child is exactly "0". A null or
-        /// empty reply, or one without status, gives false.
+        /// empty reply, one that is not XML, or one without status, gives false.
         /// </summary>
         protected static bool CommonStatusCheck(string res)
         {
@@ -211,7 +212,15 @@ namespace ObroDor.SYSAZA.CustomControl
             if (res != null && res != "")
             {
 
-                XElement data = XElement.Parse(res);
+                XElement data;
+                try
+                {
+                    data = XElement.Parse(res);
+                }
+                catch (XmlException)
+                {
+                    return false;
+                }
                 if (data.Element("status") != null)
                 {
                     string result = data.Element("status").Value;
@@ -238,7 +247,15 @@ namespace ObroDor.SYSAZA.CustomControl
                 e.status = false;
                 if (res != null && res != "")
                 {
-                    XElement data = XElement.Parse(res);
+                    XElement data;
+                    try
+                    {
+                        data = XElement.Parse(res);
+                    }
+                    catch (XmlException)
+                    {
+                        return e;
+                    }
                     if (data.Element("status") != null)
                     {
                         string result = data.Element("status").Value;

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Security;
 using System.Xml.Linq;
 using System.Security.Cryptography;
 
@@ -12,7 +13,7 @@ namespace ObroDor.SYSAZA.CustomControl
         private string ConstructLoginInform()
         {
             string loginInform = string.Format("\r\n            <login>\r\n                <userid>{0}</userid>\r\n                <passwd>{1}</passwd>\r\n                <devicemd5mac>{2}</devicemd5mac>\r\n                <devicename>{3}</devicename>\r\n                <deviceservice>0003</deviceservice>\r\n                <devicetype>07</devicetype>\r\n                <permission>0</permission>\r\n            </login>",
-                                                aSUSID, passWord, mD5Code, deviceName);
+                                                SecurityElement.Escape(aSUSID), SecurityElement.Escape(passWord), mD5Code, SecurityElement.Escape(deviceName));
             return loginInform;
         }
 
@@ -52,9 +53,7 @@ namespace ObroDor.SYSAZA.CustomControl
         /// </summary>
         public bool StartLoginAsync(HttpContact.CallBack callback)
         {
-            // start is already true here, so this method returns true even when the post could not
-            // be started.
-            bool start = true;
+            bool start = false;
             string inform = ConstructLoginInform();
             HttpContact httpContact = new HttpContact();
             CookieContainer ccs = new CookieContainer();

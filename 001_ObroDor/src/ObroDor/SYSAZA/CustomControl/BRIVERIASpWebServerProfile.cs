@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Security;
 using System.Threading;
 using System.Security.Cryptography;
 
@@ -111,7 +112,7 @@ namespace ObroDor.SYSAZA.CustomControl
             string naminformation = "{\"DeviceType\":\"" + DeviceType + "\"}";
             // Device status 2 and permission 0 are always sent.
             string updateProfile = string.Format("\r\n            <updateprofile>\r\n                <cusid>{0}</cusid>\r\n                <deviceid>{1}</deviceid>\r\n                <deviceticket>{2}</deviceticket>\r\n                <profile>\r\n                    <devicename>{3}</devicename>\r\n                    <deviceservice>0003</deviceservice>\r\n                    <devicestatus>{4}</devicestatus>\r\n                    <permission>{5}</permission>\r\n                    <devicenat>{6}</devicenat>\r\n                    <devicedesc>{7}</devicedesc>\r\n                </profile>\r\n            </updateprofile>",
-                                                cusid, deviceid, deviceticket, EncryptedName,2,0, aSUSNATType,naminformation);
+                                                cusid, deviceid, deviceticket, SecurityElement.Escape(EncryptedName),2,0, aSUSNATType,naminformation);
             
             return updateProfile;
         }

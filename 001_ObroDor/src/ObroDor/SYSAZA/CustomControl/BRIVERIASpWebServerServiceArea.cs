@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Security;
 using System.Xml.Linq;
 using System.Security.Cryptography;
 using System.Runtime.InteropServices;
@@ -20,10 +21,10 @@ namespace ObroDor.SYSAZA.CustomControl
 
         private string ConstrucAreaInform()
         {
-            // Credentials are inserted into the XML as raw text, so characters such as < or &
-            // inside them reach the server unescaped.
+            // Credentials are escaped, so characters such as < or & inside them reach the server as
+            // text.
             string getServiceAreaInform = string.Format("\r\n                <getservicearea>\r\n                    <userid>{0}</userid>\r\n                    <passwd>{1}</passwd>\r\n                </getservicearea> ",
-                                                    aSUSID, passWord);
+                                                    SecurityElement.Escape(aSUSID), SecurityElement.Escape(passWord));
             return getServiceAreaInform;
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Security;
 using System.Security.Cryptography;
 
 namespace ObroDor.SYSAZA.CustomControl
@@ -9,9 +10,9 @@ namespace ObroDor.SYSAZA.CustomControl
         public BRIVERIASpWebServerWebPath() : base() { }
         private string ConstructGetWebPathInform(string Uri)
         {
-            // The Uri is placed into the XML as it is, so a query string with & is sent unescaped.
+            // The Uri is escaped, so a query string with & reaches the server as text.
             string queryProfileInform = string.Format("\r\n                        <getwebpath>\r\n                            <cusid>{0}</cusid>\r\n                            <userticket>{1}</userticket>\r\n                            <url>{2}</url>\r\n                        </getwebpath>",
-                                                cusid, userticket, Uri);
+                                                cusid, userticket, SecurityElement.Escape(Uri));
             return queryProfileInform;
         }
 

@@ -45,7 +45,7 @@ namespace ObroDor.SYSAZA.CustomControl
                 if (httpAddress.ToUpper().Contains("HTTPS://"))
                 {
                     ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckValidationResult);
-                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                    ServicePointManager.SecurityProtocol = SecurityProtocolType.SystemDefault;
                 }
 
                 httpAddress = httpAddress.Replace(" ", "%20");
@@ -59,12 +59,16 @@ namespace ObroDor.SYSAZA.CustomControl
                 }
                 this.Request.ProtocolVersion = HttpVersion.Version11;
                 this.Request.ContentType = "text/xml";
-                HttpWebResponse response = (HttpWebResponse)this.Request.GetResponse();
-                Stream responseStream = response.GetResponseStream();
-                Encoding encoding = Encoding.GetEncoding("utf-8");
-                StreamReader reader = new StreamReader(responseStream, encoding);
-                reader.BaseStream.ReadTimeout = HttpContact.streamtimeout;
-                this.result = reader.ReadToEnd();
+                using (HttpWebResponse response = (HttpWebResponse)this.Request.GetResponse())
+                {
+                    Stream responseStream = response.GetResponseStream();
+                    Encoding encoding = Encoding.GetEncoding("utf-8");
+                    using (StreamReader reader = new StreamReader(responseStream, encoding))
+                    {
+                        reader.BaseStream.ReadTimeout = HttpContact.streamtimeout;
+                        this.result = reader.ReadToEnd();
+                    }
+                }
 
                 status = true;
             }
@@ -98,7 +102,7 @@ namespace ObroDor.SYSAZA.CustomControl
                 if (httpAddress.ToUpper().Contains("HTTPS://"))
                 {
                     ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckValidationResult);
-                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                    ServicePointManager.SecurityProtocol = SecurityProtocolType.SystemDefault;
                 }
 
                 httpAddress = httpAddress.Replace(" ", "%20");
@@ -116,7 +120,8 @@ namespace ObroDor.SYSAZA.CustomControl
                 IAsyncResult asyncResult = this.Request.BeginGetResponse(new AsyncCallback(GetResponseCallback), callback);
 
                 // this line implements the timeout, if there is a timeout, the callback fires and the request becomes aborted
-                ghandle = ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), asyncResult, timeout, true);
+                RegisteredWaitHandle[] handle = new RegisteredWaitHandle[1];
+                ghandle = handle[0] = ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), handle, timeout, true);
 
                 status = true;
             }
@@ -133,6 +138,7 @@ namespace ObroDor.SYSAZA.CustomControl
             HttpWebResponse response = null;
             Stream responseStream = null;
             StreamReader reader = null;
+            bool received = false;
             try
             {
                 response = (HttpWebResponse)Request.EndGetResponse(asynchronousResult);
@@ -143,6 +149,7 @@ namespace ObroDor.SYSAZA.CustomControl
                 responseStream.Close();
                 reader.Close();
                 response.Close();
+                received = true;
                 InvokeCallBack(null);
             }
             catch (Exception exp)
@@ -160,7 +167,11 @@ namespace ObroDor.SYSAZA.CustomControl
                 {
                     response.Close();
                 }
-                InvokeCallBack(new StatusEventArgs(StatusEventArgs.FailType.CanNotConnectToServer));
+                // A throw from the caller's own callback is not a failed request.
+                if (!received)
+                {
+                    InvokeCallBack(new StatusEventArgs(StatusEventArgs.FailType.CanNotConnectToServer));
+                }
             }
 
         }
@@ -175,7 +186,7 @@ namespace ObroDor.SYSAZA.CustomControl
             if (httpAddress.ToUpper().Contains("HTTPS://"))
             {
                 ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckValidationResult);
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.SystemDefault;
             }
 
             if (cookies != null)
@@ -198,12 +209,16 @@ namespace ObroDor.SYSAZA.CustomControl
                 outStream.Write(bytes, 0, bytes.Length);
                 outStream.Close();
                 outStream = null;
-                HttpWebResponse response = (HttpWebResponse)Request.GetResponse();
-                Stream responseStream = response.GetResponseStream();
-                Encoding encoding = Encoding.GetEncoding("utf-8");
-                StreamReader reader = new StreamReader(responseStream, encoding);
-                reader.BaseStream.ReadTimeout = streamtimeout;
-                result = reader.ReadToEnd();
+                using (HttpWebResponse response = (HttpWebResponse)Request.GetResponse())
+                {
+                    Stream responseStream = response.GetResponseStream();
+                    Encoding encoding = Encoding.GetEncoding("utf-8");
+                    using (StreamReader reader = new StreamReader(responseStream, encoding))
+                    {
+                        reader.BaseStream.ReadTimeout = streamtimeout;
+                        result = reader.ReadToEnd();
+                    }
+                }
 
                 status = true;
             }
@@ -241,7 +256,7 @@ namespace ObroDor.SYSAZA.CustomControl
                 if (httpAddress.ToUpper().Contains("HTTPS://"))
                 {
                     ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CheckValidationResult);
-                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                    ServicePointManager.SecurityProtocol = SecurityProtocolType.SystemDefault;
                 }
 
                 httpAddress = httpAddress.Replace(" ", "%20");
@@ -263,7 +278,8 @@ namespace ObroDor.SYSAZA.CustomControl
                 IAsyncResult asyncResult = this.Request.BeginGetRequestStream(new AsyncCallback(PostStreamCallback), callback);
 
                 // this line implements the timeout, if there is a timeout, the callback fires and the request becomes aborted
-                ghandle = ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), asyncResult, timeout, true);
+                RegisteredWaitHandle[] handle = new RegisteredWaitHandle[1];
+                ghandle = handle[0] = ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), handle, timeout, true);
 
                 status = true;
             }
@@ -289,7 +305,8 @@ namespace ObroDor.SYSAZA.CustomControl
                 outStream = null;
 
                 IAsyncResult asyncResult = Request.BeginGetResponse(new AsyncCallback(PostResponseCallback), asynchronousResult.AsyncState);
-                ghandle = ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), asyncResult, timeout, true);
+                RegisteredWaitHandle[] handle = new RegisteredWaitHandle[1];
+                ghandle = handle[0] = ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), handle, timeout, true);
             }
             catch (Exception exp)
             {
@@ -308,6 +325,7 @@ namespace ObroDor.SYSAZA.CustomControl
             HttpWebResponse response = null;
             Stream responseStream = null;
             StreamReader reader = null;
+            bool received = false;
 
             try
             {
@@ -321,6 +339,7 @@ namespace ObroDor.SYSAZA.CustomControl
                 responseStream.Close();
                 response.Close();
 
+                received = true;
                 InvokeCallBack(null);
             }
             catch (Exception exp)
@@ -338,7 +357,11 @@ namespace ObroDor.SYSAZA.CustomControl
                 {
                     response.Close();
                 }
-                InvokeCallBack(new StatusEventArgs(StatusEventArgs.FailType.CanNotConnectToServer));
+                // A throw from the caller's own callback is not a failed request.
+                if (!received)
+                {
+                    InvokeCallBack(new StatusEventArgs(StatusEventArgs.FailType.CanNotConnectToServer));
+                }
             }
         }
 
@@ -369,7 +392,13 @@ namespace ObroDor.SYSAZA.CustomControl
                     request.Abort();
                 }
             }
-            ghandle.Unregister((state as IAsyncResult).AsyncWaitHandle);
+            // The state holds this registration's own handle, set once RegisterWaitForSingleObject
+            // has returned.
+            RegisteredWaitHandle handle = (state as RegisteredWaitHandle[])[0];
+            if (handle != null)
+            {
+                handle.Unregister(null);
+            }
         }
     }
 

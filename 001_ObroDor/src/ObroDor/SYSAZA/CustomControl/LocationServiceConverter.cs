@@ -49,7 +49,7 @@ namespace ObroDor.SYSAZA.CustomControl
 							new LocationService("Canada","CAN","fr",
 							CommonMyProduct("fr-ca"),CommonRegProduct("fr-ca"),CommonTechAssist("fr-ca"),
 							"http://am.eservice.example/rmaweb/*/search/rmCustomerQueryAction.do?id=886:6;8;366663GHI7896&lang_code=en-us&user_type=end-user"
-							,"http://support.example/Hotlines.aspx?SLanguage=en-us",LocationService.DefaultOnlineServiceUrl,LocationService.DefaultRepairReservationUrl),		
+							,"http://support.example/Hotlines.aspx?SLanguage=fr-ca",LocationService.DefaultOnlineServiceUrl,LocationService.DefaultRepairReservationUrl),		
 						new LocationService("China","CHN","zh",
 							CommonMyProduct("zh-cn"),CommonRegProduct("zh-cn"),CommonTechAssist("zh-cn"),
 						"http://cn.eservice.example/rmaweb/*/search/rmCustomerQueryAction.do?id=886:6;8;366663GHI7896&lang_code=zh-CN&user_type=end-user"
@@ -154,7 +154,7 @@ namespace ObroDor.SYSAZA.CustomControl
 							CommonMyProduct("pt-pt"),CommonRegProduct("pt-pt"),CommonTechAssist("pt-pt"),
 						"http://eu.eservice.example/rmaweb/*/search/rmCustomerQueryAction.do?id=886:6;8;366663GHI7896&lang_code=pt-pt&user_type=end-user"
 						,"http://support.example/Hotlines.aspx?SLanguage=pt-pt",null,null),		
-						new LocationService("Romania","ROM","ro",
+						new LocationService("Romania","ROU","ro",
 						CommonMyProduct("ro-ro"),CommonRegProduct("ro-ro"),CommonTechAssist("ro-ro"),
 						"http://eu.eservice.example/rmaweb/*/search/rmCustomerQueryAction.do?id=886:6;8;366663GHI7896&lang_code=en-us&user_type=end-user"
 						,"http://support.example/Hotlines.aspx?SLanguage=ro-ro",null,null),		
@@ -162,7 +162,7 @@ namespace ObroDor.SYSAZA.CustomControl
 						CommonMyProduct("ru-ru"),CommonRegProduct("ru-ru"),CommonTechAssist("ru-ru"),
 						"http://eu.eservice.example/rmaweb/*/search/rmCustomerQueryAction.do?id=886:6;8;366663GHI7896&lang_code=ru-ru&user_type=end-user"
 						,"http://support.example/Hotlines.aspx?SLanguage=ru-ru",null,null),		
-						new LocationService("Serbia","SPB","sr",
+						new LocationService("Serbia","SRB","sr",
 							CommonMyProduct("sr-cs"),CommonRegProduct("sr-cs"),CommonTechAssist("sr-cs"),
 						"http://eu.eservice.example/rmaweb/*/search/rmCustomerQueryAction.do?id=886:6;8;366663GHI7896&lang_code=en-us&user_type=end-user"
 						,"http://support.example/Hotlines.aspx?SLanguage=sr-cs",null,null),		
@@ -273,7 +273,7 @@ namespace ObroDor.SYSAZA.CustomControl
             LocationService newlocationvalue = LocationServiceConverter.global;
             foreach (LocationService locationservice in locationlist)
             {
-                if (locationservice.ISO3Location.ToLower() == isoname.ToLower() && locationservice.Language.ToLower() == lang2letter.ToLower())
+                if (string.Equals(locationservice.ISO3Location, isoname, StringComparison.OrdinalIgnoreCase) && string.Equals(locationservice.Language, lang2letter, StringComparison.OrdinalIgnoreCase))
                 {
                     newlocationvalue = locationservice;
                     break;

@@ -147,6 +147,7 @@ namespace ObroDor.SYSAZA.CustomControl
                             process.StartInfo.Arguments = "-ep TSControlPanel -path " + Environment.GetFolderPath(Environment.SpecialFolder.Windows) + @"\Diagnostics\Index\\AudioPlaybackDiagnostic.xml";
                         }
                         process.Start();
+                        process.Dispose();
                     }
                     e.Handled = true;
                 }
@@ -179,6 +180,7 @@ namespace ObroDor.SYSAZA.CustomControl
             process.StartInfo.FileName = "control.exe";
             process.StartInfo.Arguments = "/name Microsoft.Troubleshooting";
             process.Start();
+            process.Dispose();
             e.Handled = true;
         }
         private void TreeViewScrollChanged(object sender, ScrollChangedEventArgs e)
@@ -212,7 +214,7 @@ namespace ObroDor.SYSAZA.CustomControl
                                            new ErrorCode(new List<uint>{0x80000101, 0x80000102}, "CMOS.html"),
                                            new ErrorCode(new List<uint>{0x80000201, 0x80000202, 0x80000203, 0x80000204,
                                                        0x80000205, 0x80000206, 0x80000207, 0x80000208, 0x80000209}, "CPU.html"),
-                                           new ErrorCode(new List<uint>{0x80000401}, "Not Support."),
+                                           new ErrorCode(new List<uint>{0x80000401}, ""),
                                            new ErrorCode(new List<uint>{0x80000402, 0x80000403, 0x80000404, 0x80000405, 0x80000407}, "402-405-407_SMART.html"),
                                            new ErrorCode(new List<uint>{0x80000406, 0x80000408, 0x80000409, 0x80000410, 0x80000411, 0x80000412, 0x80000413, 0x80000414, 0x80000415, 0x80000416, 0x80000417, 0x80000418, 0x80000419, 0x80000420, 0x80000421, 0x80000422, 0x80000423, 0x80000424, 0x80000425, 0x80000426, 0x80000427, 0x80000428, 0x80000429}, "406-408-429_SMART.html"),
                                            new ErrorCode(new List<uint>{0x80000501, 0x80000502, 0x80000503, 0x80000504, 0x80000505, 0x80000506, 0x80000507, 0x80000508}, "501-508_USB.html"),

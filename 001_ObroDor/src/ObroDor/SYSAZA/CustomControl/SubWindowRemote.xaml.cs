@@ -106,7 +106,8 @@ namespace ObroDor.SYSAZA.CustomControl
         Thread trd = null;
 
         /// <summary>
-        /// Runs on the worker thread. Any exception is caught and leaves bHasStartRemote false.
+        /// Runs on the worker thread. Any exception leaves bHasStartRemote false and shows the
+        /// retry layout with the normal cursor.
         /// </summary>
         void RunRemoteCmd()
         {
@@ -117,7 +118,11 @@ namespace ObroDor.SYSAZA.CustomControl
             }
             catch
             {
-
+                this.Dispatcher.BeginInvoke(new Action(delegate()
+                {
+                    this.Cursor = null;
+                    RemakeCallAssert();
+                }));
             }
         }
         /// <summary>

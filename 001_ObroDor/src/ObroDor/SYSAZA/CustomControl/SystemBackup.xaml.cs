@@ -21,12 +21,15 @@ namespace ObroDor.SYSAZA.CustomControl
             // unsupported message, and earlier ones open Backup and Restore.
             if ((Environment.OSVersion.Version.Major == 6) && (Environment.OSVersion.Version.Minor == 3))
             {
-                new Process { 
+                using (Process process = new Process { 
                     StartInfo = { 
                         FileName = "control.exe",
                         Arguments = "/name Microsoft.FileHistory"
                     }
-                }.Start();
+                })
+                {
+                    process.Start();
+                }
             }
             else if (Environment.OSVersion.Version.CompareTo(new Version("6.3")) > 0)
             {
@@ -35,12 +38,15 @@ namespace ObroDor.SYSAZA.CustomControl
             }
             else
             {
-                new Process { 
+                using (Process process = new Process { 
                     StartInfo = { 
                         FileName = "control.exe",
                         Arguments = "/name Microsoft.BackupAndRestoreCenter"
                     }
-                }.Start();
+                })
+                {
+                    process.Start();
+                }
             }
             e.Handled = true;
         }
@@ -58,12 +64,15 @@ namespace ObroDor.SYSAZA.CustomControl
         {
             if ((Environment.OSVersion.Version.Major == 6) && (Environment.OSVersion.Version.Minor == 3))
             {
-                new Process { 
+                using (Process process = new Process { 
                     StartInfo = { 
                         FileName = "control.exe",
                         Arguments = "/name Microsoft.FileHistory"
                     }
-                }.Start();
+                })
+                {
+                    process.Start();
+                }
             }
             else if ((Environment.OSVersion.Version.Major >= 7) || (Environment.OSVersion.Version.Minor >= 3))
             {
@@ -72,12 +81,15 @@ namespace ObroDor.SYSAZA.CustomControl
             }
             else
             {
-                new Process { 
+                using (Process process = new Process { 
                     StartInfo = { 
                         FileName = "control.exe",
                         Arguments = "/name Microsoft.BackupAndRestoreCenter"
                     }
-                }.Start();
+                })
+                {
+                    process.Start();
+                }
             }
             e.Handled = true;
         }

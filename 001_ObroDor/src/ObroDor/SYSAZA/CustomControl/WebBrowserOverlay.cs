@@ -74,7 +74,9 @@ namespace ObroDor.SYSAZA.CustomControl
             }
             _window.Width = _placementTarget.ActualWidth;
             _window.Height = _placementTarget.ActualHeight;
-            Point point = _window.Owner.PointToScreen(_placementTarget.TranslatePoint(new Point(0, 0), _window.Owner));
+            // PointToScreen gives device pixels; the window's position counts in device-independent units.
+            Point point = PresentationSource.FromVisual(_window.Owner).CompositionTarget.TransformFromDevice.Transform(
+                _window.Owner.PointToScreen(_placementTarget.TranslatePoint(new Point(0, 0), _window.Owner)));
             _window.Left = point.X;
             _window.Top = point.Y;
         }

@@ -45,32 +45,20 @@ namespace ObroDor.SYSAZA.CustomControl
             _owner = Window.GetWindow(_placementTarget);
 
             // Moving the owner does not change the target's size, so both events are needed to
-            // keep the form aligned.
-            _owner.LocationChanged += (param0, param1) => this.OnSizeLocationChanged();
+            // keep the form aligned. Named handlers, so that the unload can remove them.
+            _owner.LocationChanged += this.OnPlacementChanged;
 
-            _placementTarget.SizeChanged += (param0, param1) => this.OnSizeLocationChanged();
+            _placementTarget.SizeChanged += this.OnPlacementChanged;
 
-            _placementTarget.Unloaded += (param0, param1) => this.OnUnloadParentControl();
-
-            //1.设置一下大小
-            this.Height = (int)_placementTarget.ActualHeight;
-            this.Width = (int)_placementTarget.ActualWidth;
-
-            //2.下面就是把坐标x y 转化过来了
-
-            //得到窗体的数据
-            Point point01 = _placementTarget.TranslatePoint(new Point(0, 0), _owner);
-
-            //获得client的坐标
-            Point point02 = _owner.PointToScreen(point01);
-
-            // Casting truncates, so 110.7 becomes 110.
-            this.Left = (int)point02.X;
-            this.Top = (int)point02.Y;
+            _placementTarget.Unloaded += this.OnUnloadParentControl;
 
             //3.展示出来，展示之前，将父窗体顶掉
             if (_owner.IsVisible)
             {
+                // The owner has a presentation source only once shown, which the placement's
+                // screen conversion needs.
+                this.OnSizeLocationChanged();
+
                 // The owner has an HwndSource only once shown. Wrapping its handle lets Show take
                 // it as the owner, so the form stays above that window.
                 System.Windows.Forms.NativeWindow parentWindow = new System.Windows.Forms.NativeWindow();
@@ -79,24 +67,37 @@ namespace ObroDor.SYSAZA.CustomControl
             }
             else
             {
-                // This runs on every change that leaves the owner visible, not only the first.
-                _owner.IsVisibleChanged += (param0, param1) =>
-                {
-                    if (_owner.IsVisible)
-                    {
-                        System.Windows.Forms.NativeWindow parentWindow = new System.Windows.Forms.NativeWindow();
-                        parentWindow.AssignHandle(((HwndSource)PresentationSource.FromVisual(_owner)).Handle);
-                        this.Show(parentWindow);
-                    }
-                };
+                // Placed and shown the first time the owner becomes visible, and only then.
+                _owner.IsVisibleChanged += this.OnOwnerVisibleChanged;
 
             }
         }
 
         #region 事件回调
 
-        private void OnUnloadParentControl()
+        private void OnOwnerVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (_owner.IsVisible)
+            {
+                _owner.IsVisibleChanged -= this.OnOwnerVisibleChanged;
+                this.OnSizeLocationChanged();
+                System.Windows.Forms.NativeWindow parentWindow = new System.Windows.Forms.NativeWindow();
+                parentWindow.AssignHandle(((HwndSource)PresentationSource.FromVisual(_owner)).Handle);
+                this.Show(parentWindow);
+            }
+        }
+
+        private void OnPlacementChanged(object sender, System.EventArgs e)
+        {
+            this.OnSizeLocationChanged();
+        }
+
+        private void OnUnloadParentControl(object sender, RoutedEventArgs e)
+        {
+            _owner.LocationChanged -= this.OnPlacementChanged;
+            _owner.IsVisibleChanged -= this.OnOwnerVisibleChanged;
+            _placementTarget.SizeChanged -= this.OnPlacementChanged;
+            _placementTarget.Unloaded -= this.OnUnloadParentControl;
             this.Close();
         }
 
@@ -116,9 +117,10 @@ namespace ObroDor.SYSAZA.CustomControl
         /// </summary>
         private void OnSizeLocationChanged()
         {
-            // Same placement steps as the initial setup; change both together.
-            this.Height = (int)_placementTarget.ActualHeight;
-            this.Width = (int)_placementTarget.ActualWidth;
+            //1.设置一下大小: the form counts in pixels, the target in device-independent units.
+            Matrix toDevice = PresentationSource.FromVisual(_owner).CompositionTarget.TransformToDevice;
+            this.Height = (int)(_placementTarget.ActualHeight * toDevice.M22);
+            this.Width = (int)(_placementTarget.ActualWidth * toDevice.M11);
 
             //2.下面就是把坐标x y 转化过来了
 
@@ -128,6 +130,7 @@ namespace ObroDor.SYSAZA.CustomControl
             //获得client的坐标
             Point point02 = _owner.PointToScreen(point01);
 
+            // Casting truncates, so 110.7 becomes 110.
             this.Left = (int)point02.X;
             this.Top = (int)point02.Y;
         }

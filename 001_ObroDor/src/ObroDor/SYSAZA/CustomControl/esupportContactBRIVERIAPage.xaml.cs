@@ -88,9 +88,8 @@ namespace ObroDor.SYSAZA.CustomControl
                 app.GetAccountWebUrlString(strUrl, new HttpContact.CallBack(
                         (object source, StatusEventArgs arg) =>
                         {
-                            // The callback's Tag carries the URL to open. If Process.Start throws
-                            // here, the restore below is skipped and the button stays disabled.
-                            Process.Start(arg.Tag as string);
+                            // The callback's Tag carries the URL to open, after the restore so that
+                            // a failed launch leaves the button enabled.
                             try
                             {
                                 // The inner try keeps a dispatcher failure from escaping the
@@ -106,6 +105,7 @@ namespace ObroDor.SYSAZA.CustomControl
                             catch
                             {
                             }
+                            Process.Start(arg.Tag as string);
                         }
                         )
                 );
@@ -133,7 +133,6 @@ namespace ObroDor.SYSAZA.CustomControl
                 app.GetAccountWebUrlString(strUrl, new HttpContact.CallBack(
                         (object source, StatusEventArgs arg) =>
                         {
-                            Process.Start(arg.Tag as string);
                             try
                             {
                                 Application.Current.Dispatcher.BeginInvoke(
@@ -147,6 +146,7 @@ namespace ObroDor.SYSAZA.CustomControl
                             catch
                             {
                             }
+                            Process.Start(arg.Tag as string);
                         }
                         )
                 );
@@ -165,18 +165,18 @@ namespace ObroDor.SYSAZA.CustomControl
         {
             try
             {
-                // If Process.Start throws, the empty catch swallows it and the button stays
-                // disabled with the wait cursor still shown.
+                // The button is restored after the catch, so a failed launch that the empty catch
+                // swallows leaves it enabled.
                 OnlineServiceButton.IsEnabled = false;
                 OnlineServiceGrid.Cursor = Cursors.Wait;
                 Process.Start(localhttpservice.OnlineServiceUrl);
-                OnlineServiceButton.IsEnabled = true;
-                OnlineServiceGrid.Cursor = null;
             }
             catch
             {
 
             }
+            OnlineServiceButton.IsEnabled = true;
+            OnlineServiceGrid.Cursor = null;
             e.Handled = true;
         }
 
@@ -194,7 +194,6 @@ namespace ObroDor.SYSAZA.CustomControl
                 app.GetAccountWebUrlString(strUrl, new HttpContact.CallBack(
                         (object source, StatusEventArgs arg) =>
                         {
-                            Process.Start(arg.Tag as string);
                             try
                             {
                                 Application.Current.Dispatcher.BeginInvoke(
@@ -208,6 +207,7 @@ namespace ObroDor.SYSAZA.CustomControl
                             catch
                             {
                             }
+                            Process.Start(arg.Tag as string);
                         }
                         )
                 );
@@ -234,7 +234,6 @@ namespace ObroDor.SYSAZA.CustomControl
                 app.GetAccountWebUrlString(strUrl, new HttpContact.CallBack(
                         (object source, StatusEventArgs arg) =>
                         {
-                            Process.Start(arg.Tag as string);
                             try
                             {
                                 Application.Current.Dispatcher.BeginInvoke(
@@ -248,6 +247,7 @@ namespace ObroDor.SYSAZA.CustomControl
                             catch
                             {
                             }
+                            Process.Start(arg.Tag as string);
                         }
                         )
                 );
@@ -269,12 +269,12 @@ namespace ObroDor.SYSAZA.CustomControl
                 RepairScheduleButton.IsEnabled = false;
                 RepairScheduleGrid.Cursor = Cursors.Wait;
                 Process.Start(localhttpservice.RepairScheduleUrl);
-                RepairScheduleGrid.Cursor = null;
-                RepairScheduleButton.IsEnabled = true;
             }
             catch
             {
             }
+            RepairScheduleGrid.Cursor = null;
+            RepairScheduleButton.IsEnabled = true;
             e.Handled = true;
         }
 
@@ -298,7 +298,6 @@ namespace ObroDor.SYSAZA.CustomControl
                 app.GetAccountWebUrlString(strUrl, new HttpContact.CallBack(
                         (object source, StatusEventArgs arg) =>
                         {
-                            Process.Start(arg.Tag as string);
                             try
                             {
                                 Application.Current.Dispatcher.BeginInvoke(
@@ -312,6 +311,7 @@ namespace ObroDor.SYSAZA.CustomControl
                             catch
                             {
                             }
+                            Process.Start(arg.Tag as string);
                         }
                         )
                 );

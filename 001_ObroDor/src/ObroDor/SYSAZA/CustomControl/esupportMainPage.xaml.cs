@@ -75,7 +75,7 @@ namespace ObroDor.SYSAZA.CustomControl
             this.SearchResultGrid.Cursor = Cursors.Wait;
             this.webBrowserPlacementTarget.Visibility = Visibility.Hidden;
             this.ModelNameTitleButton.Content = this.DatabaseSearchBox.Text;
-            string httppath = string.Format("http://support.vendor.example/mobile_app/faq_search_count.aspx?slanguage={0}&keyword={1}", this.languagecode, this.DatabaseSearchBox.Text);
+            string httppath = string.Format("http://support.vendor.example/mobile_app/faq_search_count.aspx?slanguage={0}&keyword={1}", this.languagecode, Uri.EscapeDataString(this.DatabaseSearchBox.Text));
             numberhttp = new HttpContact();
             numberhttp.HttpGetAsync(httppath, null, this.GetListNumberComplete);
         }
@@ -84,10 +84,10 @@ namespace ObroDor.SYSAZA.CustomControl
         {
             if (e.status != false)
             {
-                if (numberhttp.result != null && numberhttp.result != "")
+                if ((source as HttpContact).result != null && (source as HttpContact).result != "")
                 {
 
-                    string xmltext = "<?xml version=\"1.0\" encoding=\"utf-8\"?>" + numberhttp.result;
+                    string xmltext = "<?xml version=\"1.0\" encoding=\"utf-8\"?>" + (source as HttpContact).result;
                     System.Xml.Linq.XDocument xml = System.Xml.Linq.XDocument.Parse(xmltext);
                     string num = xml.Root.Element("FAQ_COUNT").Value;
                     if (num != "0")
@@ -102,7 +102,7 @@ namespace ObroDor.SYSAZA.CustomControl
 
         void SearchData(string numstring)
         {
-            string httppath = string.Format("http://support.vendor.example/mobile_app/faq_search_info.aspx?slanguage={0}&keyword={1}&page_size={2}&page_no={3}", this.languagecode, this.DatabaseSearchBox.Text, numstring, 1);
+            string httppath = string.Format("http://support.vendor.example/mobile_app/faq_search_info.aspx?slanguage={0}&keyword={1}&page_size={2}&page_no={3}", this.languagecode, Uri.EscapeDataString(this.DatabaseSearchBox.Text), numstring, 1);
             datahttp = new HttpContact();
             datahttp.HttpGetAsync(httppath, null, this.GetListDataComplete);
         }
