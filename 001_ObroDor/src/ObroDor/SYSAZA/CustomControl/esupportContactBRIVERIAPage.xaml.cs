@@ -88,8 +88,6 @@ namespace ObroDor.SYSAZA.CustomControl
                 app.GetAccountWebUrlString(strUrl, new HttpContact.CallBack(
                         (object source, StatusEventArgs arg) =>
                         {
-                            // The callback's Tag carries the URL to open, after the restore so that
-                            // a failed launch leaves the button enabled.
                             try
                             {
                                 // The inner try keeps a dispatcher failure from escaping the
@@ -105,6 +103,8 @@ namespace ObroDor.SYSAZA.CustomControl
                             catch
                             {
                             }
+                            // The callback's Tag carries the URL to open. It opens after the restore
+                            // is posted, so a failed launch leaves the button enabled.
                             Process.Start(arg.Tag as string);
                         }
                         )
