@@ -320,7 +320,7 @@ namespace ObroDor.SYSAZA.CustomControl
 
                 InitCallBack = delegate(object Source, StatusEventArgs arg)
                 {
-                    Dispatcher.BeginInvoke((Delegate)new VoidVoidDelegate(delegate()
+                    Dispatcher.BeginInvoke(new VoidVoidDelegate(delegate()
                     {
                         if (arg.status == true)
                         {
@@ -462,7 +462,7 @@ namespace ObroDor.SYSAZA.CustomControl
                            userRemoteConnectionClient.Close();
 
 
-                           this.Dispatcher.Invoke((Delegate)new VoidVoidDelegate(AccountDeInitDone), null);
+                           this.Dispatcher.Invoke(new VoidVoidDelegate(AccountDeInitDone), null);
                            if (callback != null)
                            {
                                callback(obj, arg);
@@ -506,7 +506,7 @@ namespace ObroDor.SYSAZA.CustomControl
                     {
                         AccountDeInit((source, args2) =>
                         {
-                            App.Current.Dispatcher.BeginInvoke((Delegate)new VoidVoidDelegate(delegate()
+                            App.Current.Dispatcher.BeginInvoke(new VoidVoidDelegate(delegate()
                             {
                                 (App.Current.MainWindow as MainWindow).MainFrame.Navigate(new Uri("pack://application:,,,/HomePage.xaml"));
                             }), null);
@@ -562,7 +562,7 @@ namespace ObroDor.SYSAZA.CustomControl
         {
             if (e.event_code == RemoteConnectionController.CONNECT_EVENT.CONNECTION_USER_CALL_CANCEL)
             {
-                this.Dispatcher.BeginInvoke((Delegate)new VoidVoidDelegate(delegate()
+                this.Dispatcher.BeginInvoke(new VoidVoidDelegate(delegate()
                 {
                     foreach (Window item in App.Current.MainWindow.OwnedWindows)
                     {
@@ -575,15 +575,15 @@ namespace ObroDor.SYSAZA.CustomControl
             }
             else if (e.event_code == RemoteConnectionController.CONNECT_EVENT.CONNECTION_VNC_START)
             {
-                this.Dispatcher.BeginInvoke((Delegate)new VoidVoidDelegate(CloseConnectionWindow), null);
+                this.Dispatcher.BeginInvoke(new VoidVoidDelegate(CloseConnectionWindow), null);
             }
             else if (e.event_code == RemoteConnectionController.CONNECT_EVENT.CONNECTION_CALLEE_NOTIFY_HOST)
             {
-                this.Dispatcher.BeginInvoke((Delegate)new VoidVoidDelegate(CloseConnectionWindow), null);
+                this.Dispatcher.BeginInvoke(new VoidVoidDelegate(CloseConnectionWindow), null);
             }
             else if (e.event_code == RemoteConnectionController.CONNECT_EVENT.CONNECTION_CALL_TIMEOUT)
             {
-                this.Dispatcher.BeginInvoke((Delegate)new VoidVoidDelegate(CloseConnectionWindow), null);
+                this.Dispatcher.BeginInvoke(new VoidVoidDelegate(CloseConnectionWindow), null);
             }
             else if (e.event_code == RemoteConnectionController.CONNECT_EVENT.CONNECTION_REMOTE_CONNECT_DISABLE)
             {
@@ -595,27 +595,27 @@ namespace ObroDor.SYSAZA.CustomControl
                 ConnectServerThread.IsBackground = true;
                 ConnectServerThread.Start();
 
-                this.Dispatcher.BeginInvoke((Delegate)new VoidVoidDelegate(CloseConnectionWindow), null);
+                this.Dispatcher.BeginInvoke(new VoidVoidDelegate(CloseConnectionWindow), null);
             }
             else if (e.event_code == RemoteConnectionController.CONNECT_EVENT.CONNECTION_CALLER_NO_VALID)
             {
-                this.Dispatcher.BeginInvoke((Delegate)new VoidVoidDelegate(CloseConnectionWindow), null);
+                this.Dispatcher.BeginInvoke(new VoidVoidDelegate(CloseConnectionWindow), null);
             }
             else if (e.event_code == RemoteConnectionController.CONNECT_EVENT.CONNECTION_CALL_REJECTED_NOT_VALID)
             {
-                this.Dispatcher.BeginInvoke((Delegate)new VoidVoidDelegate(CloseConnectionWindow), null);
+                this.Dispatcher.BeginInvoke(new VoidVoidDelegate(CloseConnectionWindow), null);
             }
             else if (e.event_code == RemoteConnectionController.CONNECT_EVENT.CONNECTION_CALL_REJECTED_RETRY)
             {
-                this.Dispatcher.BeginInvoke((Delegate)new VoidVoidDelegate(CloseConnectionWindow), null);
+                this.Dispatcher.BeginInvoke(new VoidVoidDelegate(CloseConnectionWindow), null);
             }
             else if (e.event_code == RemoteConnectionController.CONNECT_EVENT.CONNECTION_START_CALL_DEVICE)
             {
-                this.Dispatcher.BeginInvoke((Delegate)new VoidVoidDelegate(CloseConnectionWindow), null);
+                this.Dispatcher.BeginInvoke(new VoidVoidDelegate(CloseConnectionWindow), null);
             }
             else if (e.event_code == RemoteConnectionController.CONNECT_EVENT.CONNECTION_UAC_START_TIMER)
             {
-                this.Dispatcher.BeginInvoke((Delegate)new VoidVoidDelegate(delegate() 
+                this.Dispatcher.BeginInvoke(new VoidVoidDelegate(delegate() 
                 
                 {
                     foreach (Window item in App.Current.MainWindow.OwnedWindows)
@@ -671,7 +671,7 @@ namespace ObroDor.SYSAZA.CustomControl
                 {
                     if (myCheckUpdate.UpdateServerCheck.result != "")
                     {
-                        this.Dispatcher.Invoke((Delegate)new VOIDStringDelegate(UpdateConfirm), myCheckUpdate.UpdateServerCheck.result);
+                        this.Dispatcher.Invoke(new VOIDStringDelegate(UpdateConfirm), myCheckUpdate.UpdateServerCheck.result);
                     }
                 }
             }

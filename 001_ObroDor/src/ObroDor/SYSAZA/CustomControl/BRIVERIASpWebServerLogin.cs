@@ -25,7 +25,7 @@ namespace ObroDor.SYSAZA.CustomControl
         {
             if (resultData != "")
             {
-                var doc = XDocument.Parse((resultData));
+                var doc = XDocument.Parse(resultData);
 
                 if (doc != null)
                 {
@@ -57,7 +57,7 @@ namespace ObroDor.SYSAZA.CustomControl
             string inform = ConstructLoginInform();
             HttpContact httpContact = new HttpContact();
             CookieContainer ccs = new CookieContainer();
-            string _WebServerDomain = BRIVERIASpWebServerContact.WebUrlString.ToLower().Replace("http://", "").Replace("https://", ""); ;
+            string _WebServerDomain = BRIVERIASpWebServerContact.WebUrlString.ToLower().Replace("http://", "").Replace("https://", "");
             ccs.Add(new Cookie("ONE_VER", "1_0", briveRiaLoginPath, _WebServerDomain));
             ccs.Add(new Cookie("path", "/", briveRiaLoginPath, _WebServerDomain));
             ccs.Add(new Cookie("sid", "0003", briveRiaLoginPath, _WebServerDomain));

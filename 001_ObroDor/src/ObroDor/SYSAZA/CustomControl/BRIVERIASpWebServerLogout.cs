@@ -24,7 +24,7 @@ namespace ObroDor.SYSAZA.CustomControl
         {
             if (resultData != "")
             {
-                var doc = XDocument.Parse((resultData));
+                var doc = XDocument.Parse(resultData);
 
                 if (doc != null)
                 {

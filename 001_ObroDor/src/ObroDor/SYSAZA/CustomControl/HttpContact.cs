@@ -386,7 +386,7 @@ namespace ObroDor.SYSAZA.CustomControl
         {
             if (timedOut)
             {
-                HttpWebRequest request = Request as HttpWebRequest;
+                HttpWebRequest request = Request;
                 if (request != null)
                 {
                     request.Abort();
