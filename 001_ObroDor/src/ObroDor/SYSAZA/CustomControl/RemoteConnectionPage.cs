@@ -23,7 +23,6 @@ namespace ObroDor.SYSAZA.CustomControl
         /// LoadingStartAnimation never ran.
         /// </summary>
         private Storyboard sb;
-        private static HttpContact.CallBack cc;
 
         public RemoteConnectionPage()
         {
@@ -32,11 +31,11 @@ namespace ObroDor.SYSAZA.CustomControl
             // The picture id is the account id as Base64, passed through ShiftString;
             // SelectedPeopleClick builds friend pictures the same way but asks for size "medium"
             // instead of "xlarge".
-            string str = Encryption.EncodeStringToBase64(BRIVERIASpWebServerContact.aSUSID);
-            this.CurrentUserImage.Source = new BitmapImage(new Uri($"https://account.example/utilities/pic.ashx?id={Encryption.ShiftString(str)}&s=xlarge", UriKind.RelativeOrAbsolute));
+            string userEncoding = Encryption.EncodeStringToBase64(BRIVERIASpWebServerContact.aSUSID);
+            this.CurrentUserImage.Source = new BitmapImage(new Uri($"https://account.example/utilities/pic.ashx?id={Encryption.ShiftString(userEncoding)}&s=xlarge", UriKind.RelativeOrAbsolute));
             Binding binding = new Binding {
                 Source = Application.Current.MainWindow,
-                Path = new PropertyPath("CouldUpdateUserInformStatus", new object[0])
+                Path = new PropertyPath("CouldUpdateUserInformStatus")
             };
             // The refresh button stays enabled only while the main window's
             // CouldUpdateUserInformStatus allows it, so repeated clicks cannot stack updates.
@@ -59,9 +58,6 @@ namespace ObroDor.SYSAZA.CustomControl
 
         private void CurrentUserImageButton_Click(object sender, RoutedEventArgs e)
         {
-            string aSUSID = BRIVERIASpWebServerContact.aSUSID;
-            string cusid = BRIVERIASpWebServerContact.cusid;
-            string str3 = Encryption.EncodeStringToBase64(aSUSID);
             // Shows the user's own picture on the device page, because that page shows whoever was
             // picked.
             this.CurrentFriendImage.Source = this.CurrentUserImage.Source;
@@ -69,7 +65,7 @@ namespace ObroDor.SYSAZA.CustomControl
             // user's own entry in the shared friend data.
             Binding binding = new Binding {
                 Source = Application.Current.Resources["FriendDataProviderKey"] as XmlDataProvider,
-                XPath = "queryfriend/friend" + $"[@{"type"}='user']"
+                XPath = "queryfriend/friend[@type='user']"
             };
             this.DeviceSelectGrid.SetBinding(FrameworkElement.DataContextProperty, binding);
             this.PageExchange();
@@ -89,62 +85,62 @@ namespace ObroDor.SYSAZA.CustomControl
         {
             if (e.status)
             {
-                bool flag = false;
+                bool hasOnlineDevice = false;
                 XmlDataProvider provider = new XmlDataProvider();
                 XmlDocument document = new XmlDocument();
                 // With no resolver, DTDs and external entities in the server reply are not
                 // fetched.
                 document.XmlResolver = null;
                 document.LoadXml(e.Tag as string);
-                XmlElement element = document.CreateElement("friend");
+                XmlElement user = document.CreateElement("friend");
                 // The values are escaped because they go into InnerXml. Without escaping, a
                 // nickname such as "A&B" or one containing '<' would fail to parse or add extra
                 // elements.
-                element.InnerXml = $"<userid>{SecurityElement.Escape(BRIVERIASpWebServerContact.aSUSID)}</userid><cusid>{SecurityElement.Escape(BRIVERIASpWebServerContact.cusid)}</cusid><nickname>{SecurityElement.Escape(BRIVERIASpWebServerContact.usernickname)}</nickname>";
-                document.DocumentElement.AppendChild(element);
-                XmlElement element2 = null;
+                user.InnerXml = $"<userid>{SecurityElement.Escape(BRIVERIASpWebServerContact.aSUSID)}</userid><cusid>{SecurityElement.Escape(BRIVERIASpWebServerContact.cusid)}</cusid><nickname>{SecurityElement.Escape(BRIVERIASpWebServerContact.usernickname)}</nickname>";
+                document.DocumentElement.AppendChild(user);
+                XmlElement currentDevice = null;
                 // Only the last matching profile is remembered. It is removed after the loop,
                 // because removing a child while enumerating the parent's children breaks the
                 // enumeration.
-                foreach (XmlElement element3 in document.DocumentElement)
+                foreach (XmlElement profile in document.DocumentElement)
                 {
-                    if (element3.Name == "profile")
+                    if (profile.Name == "profile")
                     {
-                        foreach (XmlElement element4 in element3.ChildNodes)
+                        foreach (XmlElement field in profile.ChildNodes)
                         {
-                            if (element4.Name == "deviceid")
+                            if (field.Name == "deviceid")
                             {
                                 // Both sides are upper-cased, so the match ignores case: "ab12"
                                 // matches "AB12".
-                                string str = BRIVERIASpWebServerContact.deviceid.ToUpper();
-                                if (element4.InnerText.ToUpper() == str)
+                                string currentDeviceId = BRIVERIASpWebServerContact.deviceid.ToUpper();
+                                if (field.InnerText.ToUpper() == currentDeviceId)
                                 {
-                                    element2 = element3;
+                                    currentDevice = profile;
                                 }
                             }
                         }
                     }
                 }
-                if (element2 != null)
+                if (currentDevice != null)
                 {
-                    document.DocumentElement.RemoveChild(element2);
+                    document.DocumentElement.RemoveChild(currentDevice);
                 }
-                foreach (XmlElement element5 in document.DocumentElement)
+                foreach (XmlElement profile in document.DocumentElement)
                 {
-                    if (element5.Name == "profile")
+                    if (profile.Name == "profile")
                     {
-                        foreach (XmlElement element6 in element5.ChildNodes)
+                        foreach (XmlElement field in profile.ChildNodes)
                         {
                             // Any devicestatus other than exactly "0" counts as online, including
                             // an empty one.
-                            if ((element6.Name == "devicestatus") && (element6.InnerText != "0"))
+                            if ((field.Name == "devicestatus") && (field.InnerText != "0"))
                             {
-                                flag = true;
+                                hasOnlineDevice = true;
                             }
                         }
                     }
                 }
-                if (flag)
+                if (hasOnlineDevice)
                 {
                     provider.Document = document;
                     provider.XPath = "listprofile";
@@ -154,16 +150,16 @@ namespace ObroDor.SYSAZA.CustomControl
                 }
                 else
                 {
-                    string str2 = Application.Current.FindResource("FriendNotOnlineKey") as string;
-                    (Application.Current.MainWindow as MainWindow).ShowDialogMessageNotBlocked(str2, delegate (object Source, StatusEventArgs arg) {
+                    string notOnlineText = Application.Current.FindResource("FriendNotOnlineKey") as string;
+                    (Application.Current.MainWindow as MainWindow).ShowDialogMessageNotBlocked(notOnlineText, delegate (object Source, StatusEventArgs arg) {
                         this.LoadingStopAnimation();
                     });
                 }
             }
             else
             {
-                string str3 = Application.Current.FindResource("QueryFriendInformFailKey") as string;
-                (Application.Current.MainWindow as MainWindow).ShowDialogMessageNotBlocked(str3, delegate (object Source, StatusEventArgs arg) {
+                string failText = Application.Current.FindResource("QueryFriendInformFailKey") as string;
+                (Application.Current.MainWindow as MainWindow).ShowDialogMessageNotBlocked(failText, delegate (object Source, StatusEventArgs arg) {
                     this.LoadingStopAnimation();
                 });
             }
@@ -177,7 +173,7 @@ namespace ObroDor.SYSAZA.CustomControl
         {
             if (e.status)
             {
-                bool flag = false;
+                bool hasOnlineDevice = false;
                 XmlDataProvider provider = new XmlDataProvider();
                 XmlDocument document = new XmlDocument();
                 document.XmlResolver = null;
@@ -186,20 +182,20 @@ namespace ObroDor.SYSAZA.CustomControl
                 // can be appended; appending it directly throws.
                 XmlNode newChild = document.ImportNode(friendelement, true);
                 document.DocumentElement.AppendChild(newChild);
-                foreach (XmlElement element in document.DocumentElement)
+                foreach (XmlElement profile in document.DocumentElement)
                 {
-                    if (element.Name == "profile")
+                    if (profile.Name == "profile")
                     {
-                        foreach (XmlElement element2 in element.ChildNodes)
+                        foreach (XmlElement field in profile.ChildNodes)
                         {
-                            if ((element2.Name == "devicestatus") && (element2.InnerText != "0"))
+                            if ((field.Name == "devicestatus") && (field.InnerText != "0"))
                             {
-                                flag = true;
+                                hasOnlineDevice = true;
                             }
                         }
                     }
                 }
-                if (flag)
+                if (hasOnlineDevice)
                 {
                     provider.Document = document;
                     provider.XPath = "listprofile";
@@ -209,16 +205,16 @@ namespace ObroDor.SYSAZA.CustomControl
                 }
                 else
                 {
-                    string str = Application.Current.FindResource("FriendNotOnlineKey") as string;
-                    (Application.Current.MainWindow as MainWindow).ShowDialogMessageNotBlocked(str, delegate (object Source, StatusEventArgs arg) {
+                    string notOnlineText = Application.Current.FindResource("FriendNotOnlineKey") as string;
+                    (Application.Current.MainWindow as MainWindow).ShowDialogMessageNotBlocked(notOnlineText, delegate (object Source, StatusEventArgs arg) {
                         this.LoadingStopAnimation();
                     });
                 }
             }
             else
             {
-                string str2 = Application.Current.FindResource("QueryFriendInformFailKey") as string;
-                (Application.Current.MainWindow as MainWindow).ShowDialogMessageNotBlocked(str2, delegate (object Source, StatusEventArgs arg) {
+                string failText = Application.Current.FindResource("QueryFriendInformFailKey") as string;
+                (Application.Current.MainWindow as MainWindow).ShowDialogMessageNotBlocked(failText, delegate (object Source, StatusEventArgs arg) {
                     this.LoadingStopAnimation();
                 });
             }
@@ -236,19 +232,19 @@ namespace ObroDor.SYSAZA.CustomControl
                 XmlDataProvider provider = Application.Current.Resources["FriendListProviderKey"] as XmlDataProvider;
                 XmlDocument document = provider.Document;
                 document.DocumentElement.RemoveAll();
-                XmlDocument document2 = new XmlDocument();
-                document2.XmlResolver = null;
-                document2.LoadXml(res);
-                foreach (XmlElement element in document2.DocumentElement)
+                XmlDocument reply = new XmlDocument();
+                reply.XmlResolver = null;
+                reply.LoadXml(res);
+                foreach (XmlElement friend in reply.DocumentElement)
                 {
-                    XmlNode newChild = document.ImportNode(element, true);
+                    XmlNode newChild = document.ImportNode(friend, true);
                     document.DocumentElement.AppendChild(newChild);
                 }
-                XmlElement element2 = document.CreateElement("friend");
-                element2.SetAttribute("Usage", "AddFriend");
+                XmlElement addFriend = document.CreateElement("friend");
+                addFriend.SetAttribute("Usage", "AddFriend");
                 // The AddFriend placeholder goes after the first friend. With no friends,
                 // FirstChild is null, and InsertAfter then puts it at the start.
-                document.DocumentElement.InsertAfter(element2, document.DocumentElement.FirstChild);
+                document.DocumentElement.InsertAfter(addFriend, document.DocumentElement.FirstChild);
             }
             this.LoadingStopAnimation();
         }
@@ -346,10 +342,10 @@ namespace ObroDor.SYSAZA.CustomControl
 
         private void QueryFriendFail()
         {
-            string str = this.FindResource("QueryFriendInformFailKey") as string;
+            string text = this.FindResource("QueryFriendInformFailKey") as string;
             // Shown non-modally, so the animation is stopped right away rather than when the
             // message closes.
-            new MessageWindow2("", str, 0) { ShowInTaskbar = false, Owner = Application.Current.MainWindow }.Show();
+            new MessageWindow2("", text, 0) { ShowInTaskbar = false, Owner = Application.Current.MainWindow }.Show();
             this.LoadingStopAnimation();
         }
 
@@ -378,15 +374,15 @@ namespace ObroDor.SYSAZA.CustomControl
                 else if (element.Tag != null)
                 {
                     XmlElement tag = element.Tag as XmlElement;
-                    string innerText = tag.SelectSingleNode("descendant::userid").InnerText;
+                    string userid = tag.SelectSingleNode("descendant::userid").InnerText;
                     // The cusid is used as a single-quoted XPath filter to find this friend's
                     // entry in the shared friend data.
-                    string usernickname = tag.SelectSingleNode("descendant::cusid").InnerText;
-                    string str3 = Encryption.EncodeStringToBase64(innerText);
-                    this.CurrentFriendImage.Source = new BitmapImage(new Uri($"https://account.example/utilities/pic.ashx?id={Encryption.ShiftString(str3)}&s=medium", UriKind.RelativeOrAbsolute));
+                    string cusid = tag.SelectSingleNode("descendant::cusid").InnerText;
+                    string userEncoding = Encryption.EncodeStringToBase64(userid);
+                    this.CurrentFriendImage.Source = new BitmapImage(new Uri($"https://account.example/utilities/pic.ashx?id={Encryption.ShiftString(userEncoding)}&s=medium", UriKind.RelativeOrAbsolute));
                     Binding binding = new Binding {
                         Source = Application.Current.Resources["FriendDataProviderKey"] as XmlDataProvider,
-                        XPath = "queryfriend/friend" + $"[cusid='{usernickname}']"
+                        XPath = $"queryfriend/friend[cusid='{cusid}']"
                     };
                     this.DeviceSelectGrid.SetBinding(FrameworkElement.DataContextProperty, binding);
                     this.PageExchange();
@@ -429,9 +425,9 @@ namespace ObroDor.SYSAZA.CustomControl
                                 // between the first ":" and the last "} is taken. For example,
                                 // {"name":"Office"} gives Office. If Substring throws, the raw
                                 // text is used.
-                                int num = node.InnerText.IndexOf("\":\"");
-                                int num2 = node.InnerText.LastIndexOf("\"}");
-                                deviceDesc = node.InnerText.Substring(num + 3, (num2 - num) - 3);
+                                int valueStart = node.InnerText.IndexOf("\":\"");
+                                int valueEnd = node.InnerText.LastIndexOf("\"}");
+                                deviceDesc = node.InnerText.Substring(valueStart + 3, (valueEnd - valueStart) - 3);
                             }
                             catch
                             {
@@ -443,8 +439,8 @@ namespace ObroDor.SYSAZA.CustomControl
                 // Connecting to the machine this runs on is refused with a message.
                 if (deviceID == BRIVERIASpWebServerContact.deviceid)
                 {
-                    string str = this.FindResource("RemoteInfoWindowCnctCurrentKey") as string;
-                    new MessageWindow2("Remote Connection", str, 0).ShowDialog();
+                    string text = this.FindResource("RemoteInfoWindowCnctCurrentKey") as string;
+                    new MessageWindow2("Remote Connection", text, 0).ShowDialog();
                 }
                 else
                 {
