@@ -118,9 +118,6 @@ namespace ObroDor.SYSAZA.CustomControl
                 {
                     if(currentbutton.Tag is System.Xml.XmlAttribute)
                     {
-                        Type type = currentbutton.Tag.GetType();
-                        string classname = type.FullName;
-                        
                         string category = (currentbutton.Tag as System.Xml.XmlAttribute).Value ;
                         Process process = new Process();
                         if(category == "InternetTroubleShooting")
