@@ -32,7 +32,6 @@ namespace ObroDor.SYSAZA.CustomControl
 
         private static String GetGeoISO3Name(int geoId)
         {
-            const int GEO_ISO3 = 5;
             int LOCALI_PARENT = GetUserDefaultLCID();
 
             StringBuilder GeoData = new StringBuilder(50);
